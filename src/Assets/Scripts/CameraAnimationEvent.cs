@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CameraAnimationEvent : MonoBehaviour 
+{
+	void PauseGame()
+	{
+		Time.timeScale = 0;
+	}
+}	
