@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class NewTrackScript : MonoBehaviour 
+{
+	public void DeactivateSelf()
+	{
+		PoolManager.Pools["MyPools"].Despawn(transform);
+	}
+}
