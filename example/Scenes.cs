@@ -5,8 +5,6 @@ using UnityEngine;
 
 public static class Scenes
 {
-	static readonly string[] trackNames = { "Track1", "Track2", "Track3", "Track4" };
-
 	public static void Register()
 	{
 		Host.AddScene("MainScene", BuildMainScene);
@@ -202,7 +200,7 @@ public static class Scenes
 		GameObject setup = Box(name, null, 0, 0, 0);
 		for(int i = 0; i < trackZ.Length; i++)
 		{
-			GameObject track = Box(trackNames[i], setup, 0, -14, trackZ[i], 24, 1, 1, false);
+			GameObject track = Box("Track" + (i + 1), setup, 0, -14, trackZ[i], 24, 1, 1, false);
 			track.AddComponent<MeshRenderer>();
 			foreach(string end in new string[] { "sp_L", "sp_R" })
 			{

@@ -2,7 +2,6 @@
 // (viewport coordinates, as a GUITexture's position is).
 using UnityEngine;
 
-[RequireComponent(typeof(GUITexture))]
 public class ObjectLabel : MonoBehaviour
 {
 	public Transform target;

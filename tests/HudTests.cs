@@ -14,6 +14,7 @@ public class HudTests
 		Play.Send("PauseHUD", "RestartButtonClick");
 		Play.Wait(0.6f);
 		Assert.Empty(Play.Spawned<TrainMovement>());
+		Assert.All(GameObject.FindGameObjectsWithTag("SpawnPoint"), spawnPoint => Assert.False(spawnPoint.GetComponent<SpawnPointsScript>().LockSpawn));
 		Assert.Equal(0, ScoreManagement.Score);
 		Assert.Equal(0, gameAI.TrainsLaunched);
 		Assert.Null(GameObject.Find("SmokeCollision(Clone)"));

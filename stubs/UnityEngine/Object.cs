@@ -80,22 +80,22 @@ namespace UnityEngine
 
 		public AudioSource audio
 		{
-			get { return GetComponent<AudioSource>(); }
+			get { return gameObject.audio; }
 		}
 
 		public Renderer renderer
 		{
-			get { return GetComponent<Renderer>(); }
+			get { return gameObject.renderer; }
 		}
 
 		public Animation animation
 		{
-			get { return GetComponent<Animation>(); }
+			get { return gameObject.animation; }
 		}
 
 		public ParticleEmitter particleEmitter
 		{
-			get { return GetComponent<ParticleEmitter>(); }
+			get { return gameObject.particleEmitter; }
 		}
 	}
 

@@ -1,4 +1,5 @@
-// Stands in for Unity's engine (UnityEngine): box colliders, axis-aligned in world space, a ray test and an orthographic camera.
+// Stands in for Unity's engine (UnityEngine): box colliders, centred on their object and axis-aligned in world
+// space, a ray test and an orthographic camera.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,17 +11,16 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = new Vector3(1, 1, 1);
 
 		internal Vector3 min
 		{
-			get { return transform.position + center - size * 0.5f; }
+			get { return transform.position - size * 0.5f; }
 		}
 
 		internal Vector3 max
 		{
-			get { return transform.position + center + size * 0.5f; }
+			get { return transform.position + size * 0.5f; }
 		}
 
 		internal bool Overlaps(BoxCollider other)

@@ -10,7 +10,7 @@ namespace UnityEngine
 		Transform parentTransform;
 
 		public Vector3 localPosition;
-		public Quaternion localRotation = Quaternion.identity;
+		internal Quaternion localRotation = Quaternion.identity;
 
 		public Vector3 position
 		{

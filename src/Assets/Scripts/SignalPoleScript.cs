@@ -18,12 +18,16 @@ public class SignalPoleScript : MonoBehaviour
 		trainBlocks.Remove(other);
 	}
 
+	void LateUpdate()
+	{
+		//Despawned blocks leave without a trigger exit
+		trainBlocks.RemoveAll(block => !block.gameObject.activeInHierarchy);
+	}
+
 	public bool SignalOpened
 	{
 		get
 		{
-			//Despawned blocks leave without a trigger exit
-			trainBlocks.RemoveAll(block => !block.gameObject.activeInHierarchy);
 			return trainBlocks.Count == 0;
 		}
 	}

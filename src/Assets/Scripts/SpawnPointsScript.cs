@@ -28,7 +28,7 @@ public class SpawnPointsScript : MonoBehaviour
 		}
 	}
 
-	void Update()
+	void LateUpdate()
 	{
 		//Despawned blocks leave without a trigger exit
 		if(trainBlocks.RemoveAll(block => !block.gameObject.activeInHierarchy) > 0)
