@@ -81,7 +81,7 @@ namespace UnityEngine
 			MonoBehaviour behaviour = component as MonoBehaviour;
 			if(behaviour != null && activeInHierarchy)
 			{
-				Host.Enable(behaviour, false);
+				Host.Enable(behaviour);
 			}
 			return component;
 		}
