@@ -15,12 +15,18 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform
 		{
-			get { return RuntimePlatform.LinuxPlayer; }
+			get
+			{
+				return RuntimePlatform.LinuxPlayer;
+			}
 		}
 
 		public static string loadedLevelName
 		{
-			get { return Host.level; }
+			get
+			{
+				return Host.level;
+			}
 		}
 
 		public static void LoadLevel(string name)

@@ -25,17 +25,26 @@ namespace UnityEngine
 
 		public GameObject gameObject
 		{
-			get { return this; }
+			get
+			{
+				return this;
+			}
 		}
 
 		public bool activeSelf
 		{
-			get { return active; }
+			get
+			{
+				return active;
+			}
 		}
 
 		public bool activeInHierarchy
 		{
-			get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+			get
+			{
+				return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+			}
 		}
 
 		public void SetActive(bool value)
@@ -88,22 +97,34 @@ namespace UnityEngine
 
 		public AudioSource audio
 		{
-			get { return GetComponent<AudioSource>(); }
+			get
+			{
+				return GetComponent<AudioSource>();
+			}
 		}
 
 		public Renderer renderer
 		{
-			get { return GetComponent<Renderer>(); }
+			get
+			{
+				return GetComponent<Renderer>();
+			}
 		}
 
 		public Animation animation
 		{
-			get { return GetComponent<Animation>(); }
+			get
+			{
+				return GetComponent<Animation>();
+			}
 		}
 
 		public ParticleEmitter particleEmitter
 		{
-			get { return GetComponent<ParticleEmitter>(); }
+			get
+			{
+				return GetComponent<ParticleEmitter>();
+			}
 		}
 
 		public static GameObject Find(string name)

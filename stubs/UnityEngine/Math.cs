@@ -33,14 +33,44 @@ namespace UnityEngine
 			this.z = z;
 		}
 
-		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
-		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-		public static Vector3 right { get { return new Vector3(1, 0, 0); } }
-		public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
+		public static Vector3 zero
+		{
+			get
+			{
+				return new Vector3(0, 0, 0);
+			}
+		}
+
+		public static Vector3 up
+		{
+			get
+			{
+				return new Vector3(0, 1, 0);
+			}
+		}
+
+		public static Vector3 right
+		{
+			get
+			{
+				return new Vector3(1, 0, 0);
+			}
+		}
+
+		public static Vector3 left
+		{
+			get
+			{
+				return new Vector3(-1, 0, 0);
+			}
+		}
 
 		internal float magnitude
 		{
-			get { return (float)Math.Sqrt(x * x + y * y + z * z); }
+			get
+			{
+				return (float)Math.Sqrt(x * x + y * y + z * z);
+			}
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b)
@@ -124,7 +154,13 @@ namespace UnityEngine
 			this.w = w;
 		}
 
-		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
+		public static Quaternion identity
+		{
+			get
+			{
+				return new Quaternion(0, 0, 0, 1);
+			}
+		}
 
 		public static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
@@ -220,12 +256,53 @@ namespace UnityEngine
 			this.a = a;
 		}
 
-		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
-		public static Color green { get { return new Color(0, 1, 0, 1); } }
-		public static Color magenta { get { return new Color(1, 0, 1, 1); } }
-		public static Color yellow { get { return new Color(1, 0.92f, 0.016f, 1); } }
-		public static Color red { get { return new Color(1, 0, 0, 1); } }
-		public static Color black { get { return new Color(0, 0, 0, 1); } }
+		public static Color grey
+		{
+			get
+			{
+				return new Color(0.5f, 0.5f, 0.5f, 1);
+			}
+		}
+
+		public static Color green
+		{
+			get
+			{
+				return new Color(0, 1, 0, 1);
+			}
+		}
+
+		public static Color magenta
+		{
+			get
+			{
+				return new Color(1, 0, 1, 1);
+			}
+		}
+
+		public static Color yellow
+		{
+			get
+			{
+				return new Color(1, 0.92f, 0.016f, 1);
+			}
+		}
+
+		public static Color red
+		{
+			get
+			{
+				return new Color(1, 0, 0, 1);
+			}
+		}
+
+		public static Color black
+		{
+			get
+			{
+				return new Color(0, 0, 0, 1);
+			}
+		}
 	}
 
 	public struct Color32

@@ -59,18 +59,30 @@ namespace UnityEngine
 
 		public Transform transform
 		{
-			get { return gameObject.transform; }
+			get
+			{
+				return gameObject.transform;
+			}
 		}
 
 		public override string name
 		{
-			get { return gameObject.name; }
-			set { gameObject.name = value; }
+			get
+			{
+				return gameObject.name;
+			}
+			set
+			{
+				gameObject.name = value;
+			}
 		}
 
 		public string tag
 		{
-			get { return gameObject.tag; }
+			get
+			{
+				return gameObject.tag;
+			}
 		}
 
 		public T GetComponent<T>() where T : Component
@@ -80,22 +92,34 @@ namespace UnityEngine
 
 		public AudioSource audio
 		{
-			get { return gameObject.audio; }
+			get
+			{
+				return gameObject.audio;
+			}
 		}
 
 		public Renderer renderer
 		{
-			get { return gameObject.renderer; }
+			get
+			{
+				return gameObject.renderer;
+			}
 		}
 
 		public Animation animation
 		{
-			get { return gameObject.animation; }
+			get
+			{
+				return gameObject.animation;
+			}
 		}
 
 		public ParticleEmitter particleEmitter
 		{
-			get { return gameObject.particleEmitter; }
+			get
+			{
+				return gameObject.particleEmitter;
+			}
 		}
 	}
 

@@ -15,12 +15,18 @@ namespace UnityEngine
 
 		internal Vector3 min
 		{
-			get { return transform.position - size * 0.5f; }
+			get
+			{
+				return transform.position - size * 0.5f;
+			}
 		}
 
 		internal Vector3 max
 		{
-			get { return transform.position + size * 0.5f; }
+			get
+			{
+				return transform.position + size * 0.5f;
+			}
 		}
 
 		internal bool Overlaps(BoxCollider other)
@@ -75,7 +81,10 @@ namespace UnityEngine
 
 		public Transform transform
 		{
-			get { return collider.transform; }
+			get
+			{
+				return collider.transform;
+			}
 		}
 	}
 
@@ -123,7 +132,10 @@ namespace UnityEngine
 
 		float WorldPerPixel
 		{
-			get { return 2 * orthographicSize / screenHeight; }
+			get
+			{
+				return 2 * orthographicSize / screenHeight;
+			}
 		}
 
 		public Ray ScreenPointToRay(Vector3 position)

@@ -14,24 +14,42 @@ namespace UnityEngine
 
 		public Vector3 position
 		{
-			get { return parentTransform == null ? localPosition : parentTransform.rotation * localPosition + parentTransform.position; }
-			set { localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
+			get
+			{
+				return parentTransform == null ? localPosition : parentTransform.rotation * localPosition + parentTransform.position;
+			}
+			set
+			{
+				localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
+			}
 		}
 
 		public Quaternion rotation
 		{
-			get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
-			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+			get
+			{
+				return parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
+			}
+			set
+			{
+				localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
+			}
 		}
 
 		public Vector3 eulerAngles
 		{
-			set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
+			set
+			{
+				rotation = Quaternion.Euler(value.x, value.y, value.z);
+			}
 		}
 
 		public Transform parent
 		{
-			get { return parentTransform; }
+			get
+			{
+				return parentTransform;
+			}
 			set
 			{
 				Vector3 worldPosition = position;
@@ -57,7 +75,10 @@ namespace UnityEngine
 
 		public int childCount
 		{
-			get { return children.Count; }
+			get
+			{
+				return children.Count;
+			}
 		}
 
 		public Transform GetChild(int index)
