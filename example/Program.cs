@@ -110,8 +110,8 @@ public static class Program
 	static void PrintState()
 	{
 		StringBuilder state = new StringBuilder();
-		state.AppendFormat(CultureInfo.InvariantCulture, "level {0}, time scale {1}\n", Application.loadedLevelName, Time.timeScale);
-		state.AppendFormat("mode {0}, theme {1}, score {2}, high score {3}, game over {4}\n", GameAI.gameMode, GameAI.themeMode, ScoreManagement.Score, PlayerPrefs.GetInt("HighScore"), SpeedManager.GameOver);
+		state.AppendFormat(CultureInfo.InvariantCulture, "level {0}\ntime scale {1}\n", Application.loadedLevelName, Time.timeScale);
+		state.AppendFormat("mode {0}, theme {1}\nscore {2}\nhigh score {3}\ngame over {4}\n", GameAI.gameMode, GameAI.themeMode, ScoreManagement.Score, PlayerPrefs.GetInt("HighScore"), SpeedManager.GameOver);
 		GameObject aiManager = GameObject.Find("AIManager");
 		if(aiManager)
 		{
