@@ -1,4 +1,5 @@
-// Stands in for Unity's engine (UnityEngine): a plain headless replacement that runs the game's scripts; nothing is drawn or heard.
+// Stands in for Unity's engine (UnityEngine): a plain headless replacement that runs the game's scripts;
+// nothing is drawn or heard.
 using System;
 using System.Collections;
 

@@ -121,9 +121,10 @@ namespace UnityEngine
 			{
 				foreach(GameObject go in GameObject.FindGameObjectsWithTag("MainCamera"))
 				{
-					if(go.GetComponent<Camera>())
+					Camera camera = go.GetComponent<Camera>();
+					if(camera)
 					{
-						return go.GetComponent<Camera>();
+						return camera;
 					}
 				}
 				return null;
