@@ -91,7 +91,7 @@ public class CarTests
 	}
 
 	[Fact]
-	public void ATrainHittingACarEndsTheGame()
+	public void ATrainHittingACarEndsTheGameAndARestartSetsCarsDrivingAgain()
 	{
 		TrainMovement train = QuietChallenge(GameAI.ThemeMode.DesertMode);
 		GameAI gameAI = GameObject.Find("AIManager").GetComponent<GameAI>();
@@ -120,5 +120,13 @@ public class CarTests
 		Vector3 trainAt = Play.Head(train).position;
 		Play.Wait(1);
 		Assert.Equal(trainAt, Play.Head(train).position);
+
+		// After a restart the pool hands out again the car stopped at the game over, and it drives.
+		Play.Send("PauseHUD", "RestartButtonClick");
+		Assert.True(Play.Until(() => !SpeedManager.GameOver, 3));
+		Assert.Same(car, SpawnCar("CarSpawnPoint2"));
+		Vector3 carAt = car.transform.position;
+		Play.Wait(0.2f);
+		Assert.NotEqual(carAt, car.transform.position);
 	}
 }

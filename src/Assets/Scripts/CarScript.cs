@@ -29,6 +29,7 @@ public class CarScript : MonoBehaviour
 		carRenderer.material.mainTexture = carTextures[Random.Range(0,4)];
 		FingerGestures.OnFingerTap += FingerGestures_OnFingerTap;
 		carMoveSpeed = Random.Range(2.5f,6.5f);
+		moveCar = true;
 		
 		if(transform.position.z > 10)
 		{
