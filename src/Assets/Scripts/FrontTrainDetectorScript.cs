@@ -62,16 +62,18 @@ public class FrontTrainDetectorScript : MonoBehaviour
 					if(allowCollision)
 					{
 						movingLeft = train.MovingLeft;
-						trainOldSpeed = train.TrainSpeed;
-						trainSpeedReduced = true;
 
 						if(movingLeft && other.transform.parent.GetComponent<TrainMovement>().MovingLeft && train.AllowBackCollision && other.transform.parent.GetComponent<TrainMovement>().AllowBackCollision)
 						{
+							trainOldSpeed = train.TrainSpeed;
+							trainSpeedReduced = true;
 							train.TrainSpeed = 0;
 							train.PauseTrain();
 						}
 						if(!movingLeft && !other.transform.parent.GetComponent<TrainMovement>().MovingLeft && train.AllowBackCollision && other.transform.parent.GetComponent<TrainMovement>().AllowBackCollision)
 						{
+							trainOldSpeed = train.TrainSpeed;
+							trainSpeedReduced = true;
 							train.TrainSpeed = 0;
 							train.PauseTrain();
 						}

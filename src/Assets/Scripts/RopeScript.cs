@@ -77,7 +77,7 @@ public class RopeScript : MonoBehaviour
 						currentFingerIndex = fingerIndex;
 						DecideTheme();
 						beginMove = true;
-						target = rayHit.point;
+						target = transform.parent.transform.InverseTransformPoint(rayHit.point);
 					}
 					else
 					{

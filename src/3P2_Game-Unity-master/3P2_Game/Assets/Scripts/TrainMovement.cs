@@ -692,6 +692,7 @@ public class TrainMovement : MonoBehaviour
 		            		
 							newTrack = PoolManager.Pools["MyPools"].Spawn(newTrackPrefab.transform, new Vector3(_blocks[0].transform.position.x, 0, trackPosZ), Quaternion.identity).gameObject;
 							newTrackMeshFilter = newTrack.GetComponent<MeshFilter>();
+							Destroy(mesh);
 							mesh = new Mesh();
 							
 							newTrackStart = PoolManager.Pools["MyPools"].Spawn(newTrackStartPrefab.transform, new Vector3(_blocks[0].transform.position.x, 0, CurrentTrack.transform.FindChild("sp_L").transform.position.z), Quaternion.identity).gameObject;
