@@ -28,7 +28,7 @@ public class MenuTests
 	public void RopeStaysBeforeTrackSelectionAndGoesBackUpWhenLetGoBeforeAPull()
 	{
 		Play.Menu();
-		MainMenuHUD.allowTrackSlelection = false;
+		MainMenuHUD.allowTrackSelection = false;
 		GameAI.themeMode = GameAI.ThemeMode.JungleMode;
 		PullSnowRope(100);
 		Assert.Equal(GameAI.ThemeMode.JungleMode, GameAI.themeMode);
@@ -47,11 +47,11 @@ public class MenuTests
 		Play.Menu();
 		Play.Send("MainMenu", "ChallengeModeButtonClick");
 		Assert.Equal(GameAI.GamePlayModes.ChallengeMode, GameAI.gameMode);
-		Assert.True(MainMenuHUD.allowTrackSlelection);
+		Assert.True(MainMenuHUD.allowTrackSelection);
 		Play.Send("MainMenu", "PlayButtonClick");
 		Host.Frame(Play.FrameTime);
 		Assert.Equal("GameScene", Application.loadedLevelName);
-		Assert.False(MainMenuHUD.allowTrackSlelection);
+		Assert.False(MainMenuHUD.allowTrackSelection);
 		Assert.NotNull(GameObject.Find("Barrier1"));
 	}
 }

@@ -46,9 +46,9 @@ public class FrontTrainDetectorScript : MonoBehaviour
 			{
 				if(other.name.Equals("Tail") && !other.gameObject.Equals(myTail))
 				{
-					foreach(GameObject component in blocks)
+					foreach(GameObject block in blocks)
 					{
-						if(!other.gameObject.Equals(component.gameObject))
+						if(!other.gameObject.Equals(block))
 						{
 							allowCollision = true;
 						}

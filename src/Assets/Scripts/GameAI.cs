@@ -23,7 +23,7 @@ public class GameAI : MonoBehaviour
 	private GameObject selectedTrack;
 	private GameObject[] carSpawnPoints;
 	private GameObject targetCarSpawnPoint;
-	private bool displayInterestialAdd=true;
+	private bool displayInterstitialAdd=true;
 	
 	public GameObject train1LeftPrefab;
 	public GameObject train1RightPrefab;

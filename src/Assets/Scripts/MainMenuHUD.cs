@@ -2,29 +2,29 @@ using UnityEngine;
 
 public class MainMenuHUD : MonoBehaviour 
 {
-	public static bool allowTrackSlelection = false;
+	public static bool allowTrackSelection = false;
 
 	void ClassicHITModeButtonClick()
 	{
 		GameAI.gameMode = GameAI.GamePlayModes.ClassicHITMode;
-		allowTrackSlelection = true;
+		allowTrackSelection = true;
 	}
 
 	void ClassicNonHITModeButtonClick()
 	{
 		GameAI.gameMode = GameAI.GamePlayModes.ClassicNonHITMode;
-		allowTrackSlelection = true;
+		allowTrackSelection = true;
 	}
 
 	void ChallengeModeButtonClick()
 	{
 		GameAI.gameMode = GameAI.GamePlayModes.ChallengeMode;
-		allowTrackSlelection = true;
+		allowTrackSelection = true;
 	}
 
 	void PlayButtonClick()
 	{
-		allowTrackSlelection = false;
+		allowTrackSelection = false;
 		Application.LoadLevel("GameScene");
 	}
 }

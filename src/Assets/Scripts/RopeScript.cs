@@ -70,7 +70,7 @@ public class RopeScript : MonoBehaviour
 		{
 			if(rayHit.collider.gameObject.Equals(this.gameObject) || rayHit.collider.gameObject.Equals(planet) || rayHit.collider.gameObject.Equals(levelPanel))
 			{
-				if(MainMenuHUD.allowTrackSlelection)
+				if(MainMenuHUD.allowTrackSelection)
 				{
 					if(!beginMove)
 					{
@@ -101,7 +101,7 @@ public class RopeScript : MonoBehaviour
 			{
 				if(rayHit.collider.gameObject.Equals(this.gameObject))
 				{
-					if(MainMenuHUD.allowTrackSlelection)
+					if(MainMenuHUD.allowTrackSelection)
 					{
 						if(beginMove)
 						{
@@ -148,7 +148,7 @@ public class RopeScript : MonoBehaviour
 			ray = nguiCamera.ScreenPointToRay(fingerPos);
 			if(Physics.Raycast(ray,out rayHit))
 			{
-				if(MainMenuHUD.allowTrackSlelection)
+				if(MainMenuHUD.allowTrackSelection)
 				{
 					if(beginMove)
 					{
@@ -173,7 +173,7 @@ public class RopeScript : MonoBehaviour
 
 	void Update()
 	{
-		if(MainMenuHUD.allowTrackSlelection)
+		if(MainMenuHUD.allowTrackSelection)
 		{
 			if(beginMove)
 			{

@@ -67,7 +67,7 @@ public class TrainMovement : MonoBehaviour
 	Vector3 _trainMoveDirection;
 	
 	GameObject[] _blocks, _blocksRenderer;
-	Vector3[] _childMoveDirecion;
+	Vector3[] _childMoveDirection;
 	Vector3[] _childNewMoveDirection;
 	
 	float[] _blockAngleOfDiversion;
@@ -109,13 +109,13 @@ public class TrainMovement : MonoBehaviour
 			_track4 = GameObject.Find("Track4");
 		}
 		
-		traingles = new int[6];
-		traingles[0] = 1;
-		traingles[1] = 0;
-		traingles[2] = 2;
-		traingles[3] = 2;
-		traingles[4] = 0;
-		traingles[5] = 3;
+		triangles = new int[6];
+		triangles[0] = 1;
+		triangles[1] = 0;
+		triangles[2] = 2;
+		triangles[3] = 2;
+		triangles[4] = 0;
+		triangles[5] = 3;
 		
 		uv = new Vector2[4];
 		
@@ -183,7 +183,7 @@ public class TrainMovement : MonoBehaviour
 		
 		_childIndex = 0;
 		
-		_childMoveDirecion = new Vector3[_numberOfChilds];
+		_childMoveDirection = new Vector3[_numberOfChilds];
 		_childNewMoveDirection = new Vector3[_numberOfChilds];
 		
 		trackStartJoints = new GameObject[5];
@@ -204,9 +204,9 @@ public class TrainMovement : MonoBehaviour
 		generatedSmoke.particleEmitter.enabled = true;
 	}
 	
-	void SetTrainLabel(int trainLabel)
+	void SetTrainLabel(int targetNumber)
 	{
-		this.trainLabel.GetComponent<GUITexture>().texture = trainLabels[trainLabel-1];
+		this.trainLabel.GetComponent<GUITexture>().texture = trainLabels[targetNumber-1];
 		if(movingLeft)
 		{
 			this.trainLabel.GetComponent<GUITexture>().pixelInset = new Rect(-17,
@@ -325,7 +325,7 @@ public class TrainMovement : MonoBehaviour
 		
 		LockTargetTrack(targetTrack);
 		
-		DeterMineTargetTrack(targetTrack);
+		DetermineTargetTrack(targetTrack);
 		
 		FingerGestures.OnFingerDown += new FingerGestures.FingerDownEventHandler(FingerGestures_OnFingerDown);
 		FingerGestures.OnFingerMove += new FingerGestures.FingerMoveEventHandler(FingerGestures_OnFingerMove);
@@ -351,7 +351,7 @@ public class TrainMovement : MonoBehaviour
 		
 		foreach(Transform block in transform)
 		{
-			_childMoveDirecion[_childIndex++] = _trainMoveDirection;
+			_childMoveDirection[_childIndex++] = _trainMoveDirection;
 		}
 		
 		for(int i=0; i<_numberOfChilds; i++)
@@ -455,7 +455,7 @@ public class TrainMovement : MonoBehaviour
 		}
 	}
 	
-	void DeterMineTargetTrack(int targetTrack)
+	void DetermineTargetTrack(int targetTrack)
 	{
 		if(targetTrack == 1)
 		{
@@ -545,11 +545,11 @@ public class TrainMovement : MonoBehaviour
 		{
 			if(platformToChangeColour.gameObject.Equals(_currentTrack))
 			{
-				_childMoveDirecion[i] = _trainMoveDirection;
+				_childMoveDirection[i] = _trainMoveDirection;
 			}
 			else
 			{
-				_childMoveDirecion[i] = newTrackStartPos;
+				_childMoveDirection[i] = newTrackStartPos;
 			}
 		}
 		
@@ -804,17 +804,17 @@ public class TrainMovement : MonoBehaviour
 			uv[3] = new Vector2 (1, magnitude);
 		}
 		
-		traingles[0] = 1;
-		traingles[1] = 0;
-		traingles[2] = 2;
-		traingles[3] = 2;
-		traingles[4] = 0;
-		traingles[5] = 3;
+		triangles[0] = 1;
+		triangles[1] = 0;
+		triangles[2] = 2;
+		triangles[3] = 2;
+		triangles[4] = 0;
+		triangles[5] = 3;
 		
 		mesh.vertices = vertices;
 		mesh.uv = uv;
 		mesh.normals = normals;
-		mesh.triangles = traingles;
+		mesh.triangles = triangles;
 		
 		newTrackMeshFilter.mesh = mesh;
 	}
@@ -889,7 +889,7 @@ public class TrainMovement : MonoBehaviour
 					rotation = Quaternion.AngleAxis(_blockAngleOfDiversion[i],Vector3.up);
 					_blocks[i].transform.rotation = Quaternion.Slerp(_blocks[i].transform.rotation, rotation, trainRotationSpeed * Time.deltaTime);
 							
-		            _blocks[i].transform.position = Vector3.MoveTowards(_blocks[i].transform.position, _childMoveDirecion[i], _trainMoveSpeed * Time.deltaTime);
+		            _blocks[i].transform.position = Vector3.MoveTowards(_blocks[i].transform.position, _childMoveDirection[i], _trainMoveSpeed * Time.deltaTime);
 		            
 		            if(_blocks[_numberOfChilds-1].transform.position == _trainMoveDirection)
 	        		{
@@ -913,7 +913,7 @@ public class TrainMovement : MonoBehaviour
 					
 					if(_divertTrain)
 		            {
-		            	if(_blocks[i].transform.position == _childMoveDirecion[i])
+		            	if(_blocks[i].transform.position == _childMoveDirection[i])
 		            	{
 		            		if(i==0)
 		            		{
@@ -933,7 +933,7 @@ public class TrainMovement : MonoBehaviour
 					            
 					            _blockAngleOfDiversion[i] = angleOfDiversion;
 		            			
-		            			_childMoveDirecion[i] = newTrackEndPos;
+		            			_childMoveDirection[i] = newTrackEndPos;
 		            		}
 		            		if(_blocks[i].transform.position == newTrackEndPos)
 		            		{
@@ -941,14 +941,14 @@ public class TrainMovement : MonoBehaviour
 		            			
 		            			if(movingLeft)
 					            {
-					                _childMoveDirecion[i] = new Vector3(platformToChangeColour.transform.FindChild("sp_L").transform.position.x, _blocks[i].transform.position.y, platformToChangeColour.transform.FindChild("sp_L").transform.position.z);
+					                _childMoveDirection[i] = new Vector3(platformToChangeColour.transform.FindChild("sp_L").transform.position.x, _blocks[i].transform.position.y, platformToChangeColour.transform.FindChild("sp_L").transform.position.z);
 					            }
 					            else if(!movingLeft)
 					            {
-					                _childMoveDirecion[i] = new Vector3(platformToChangeColour.transform.FindChild("sp_R").transform.position.x, _blocks[i].transform.position.y, platformToChangeColour.transform.FindChild("sp_R").transform.position.z);
+					                _childMoveDirection[i] = new Vector3(platformToChangeColour.transform.FindChild("sp_R").transform.position.x, _blocks[i].transform.position.y, platformToChangeColour.transform.FindChild("sp_R").transform.position.z);
 					            }
 					            
-					            _trainMoveDirection = _childMoveDirecion[i];
+					            _trainMoveDirection = _childMoveDirection[i];
 		            		}
 		            	}
 		            	
@@ -1410,7 +1410,7 @@ public class TrainMovement : MonoBehaviour
 	Mesh mesh;
 	Vector3[] vertices;
 	Vector3[] normals;
-	int[] traingles;
+	int[] triangles;
 	Vector2[] uv;
 	
 	int _childIndex = 0;
