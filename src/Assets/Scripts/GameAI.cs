@@ -327,7 +327,7 @@ public class GameAI : MonoBehaviour
 				if(canSpawn)
 				{
 					DetermineTrainSelect(targetSpawnPoint);
-					trainGenerateInterval=Random.Range(7,10)- 0.1f*increaseCounter;;
+					trainGenerateInterval=Random.Range(7,10)- 0.1f*increaseCounter;
 					trainGenerateInterval=Mathf.Clamp(trainGenerateInterval,0.2f,10);
 					trainGenerateTime=Time.timeSinceLevelLoad+trainGenerateInterval;
 				}
@@ -338,7 +338,7 @@ public class GameAI : MonoBehaviour
 				if(canSpawn)
 				{
 					DetermineTrainSelect(targetSpawnPoint);
-					trainGenerateInterval=Random.Range(3,7)- 0.1f*increaseCounter;;
+					trainGenerateInterval=Random.Range(3,7)- 0.1f*increaseCounter;
 					trainGenerateInterval=Mathf.Clamp(trainGenerateInterval,0.2f,7);
 					trainGenerateTime=Time.timeSinceLevelLoad+trainGenerateInterval;
 				}
@@ -413,8 +413,7 @@ public class GameAI : MonoBehaviour
 	
 	GameObject SelectCarSpawnPoint()
 	{
-		int selCarSpawnPoint=Random.Range(0,2);
-		return carSpawnPoints[selCarSpawnPoint];
+		return carSpawnPoints[Random.Range(0,2)];
 	}
 	
 	void DetermineTrainSelect(GameObject targetSpawnPoint)
@@ -730,9 +729,7 @@ public class GameAI : MonoBehaviour
 		instance.trainCount=0;
 		instance.InitializeGameFrequency();
 		instance.speedManager.InitializeGameSpeed();
-		SpawnPool spawnPoolInstance=PoolManager.Pools["MyPools"];
-		
-		foreach(Transform spawnPoolChild in spawnPoolInstance){
+		foreach(Transform spawnPoolChild in PoolManager.Pools["MyPools"]){
 			
 			if(spawnPoolChild.tag.Equals("Smoke")){
 				spawnPoolChild.particleEmitter.emit=false;

@@ -33,12 +33,10 @@ public class RopeScript : MonoBehaviour
 
 		finalPos = finalPosition;
 
-		GameObject levelPanelFolder = transform.FindChild("LevelPanel").transform.GetChild(0).gameObject;
-		levelPanel = levelPanelFolder;
+		levelPanel = transform.FindChild("LevelPanel").transform.GetChild(0).gameObject;
 
 
-		GameObject planetFolder = transform.FindChild("Planet").gameObject;
-		planet = planetFolder;
+		planet = transform.FindChild("Planet").gameObject;
 
 	}
 
